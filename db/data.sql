@@ -13,3 +13,33 @@ INSERT INTO ZZDOCSAUTH VALUES ('UID02110A', 'ADMIN', 'DELETE');
 INSERT INTO ZZDOCSAUTH VALUES ('UID02110A', 'ADMIN', 'SECURITY_CODE');
 
 INSERT INTO ZZDATAAUTH (LOGON_ID, TABLE_NAME, SECURITY_RIGHT) VALUES ('ADMIN', 'REGNCDM', 50);
+
+INSERT INTO ZZCAPTION VALUES
+    ('UID02110A', 'lbl_ZZLOOKUP_ANY_COLUMN', 'Any column'),
+    ('UID02110A', 'lbl_REGN_CODE', 'Region code'),
+    ('UID02110A', 'lbl_REGN_NAME01', 'Region name'),
+    ('UID02110A', 'lbl_USECURITY_CODE1', 'Security code 1'),
+    ('UID02110A', 'lbl_USECURITY_CODE2', 'Security code 2'),
+    ('UID02110A', 'lbl_USECURITY_CODE3', 'Security code 3'),
+    ('UID02110A', 'lbl_USECURITY_CODE4', 'Security code 4'),
+    ('UID02110A', 'lbl_USECURITY_CODE5', 'Security code 5'),
+    ('UID02110A', 'lbl_USECURITY_CODE6', 'Security code 6'),
+    ('UID02110A', 'lbl_USECURITY_RIGHT', 'Security right'),
+    ('UID02110A', 'lbl_USTAGE_CODE', 'Stage'),
+    ('UID02110A', 'lbl_UZADD_DATE', 'Added on'),
+    ('UID02110A', 'lbl_UZADD_USER', 'Added by'),
+    ('UID02110A', 'lbl_UZCHG_DATE', 'Changed on'),
+    ('UID02110A', 'lbl_UZCHG_USER', 'Changed by'),
+    ('UID02110A', 'lbl_UXDIR_CODE', 'Directory'),
+    ('UID02110A', 'lbl_XUID_CODE', 'Screen');
+
+INSERT INTO ZZBTNS (BTNS_CODE, ORDINAL, BTN_NAME, EVENT_ARGS, EVENT_STATUS, VIEW_STATUS_CODES, DATA_STATUS_CODE) VALUES
+    ('BASIC', 1, 'First', 'RETRIEVE;FIRST', 'VIEW', 'VIEW', ''),
+    ('BASIC', 2, 'Prev', 'RETRIEVE;PREV', 'VIEW', 'VIEW', ''),
+    ('BASIC', 3, 'Next', 'RETRIEVE;NEXT', 'VIEW', 'VIEW', ''),
+    ('BASIC', 4, 'Last', 'RETRIEVE;LAST', 'VIEW', 'VIEW', ''),
+    ('BASIC', 5, 'New', 'DEFAULT;', 'ADDNEW', 'VIEW', ''),
+    ('BASIC', 6, 'Edit', 'RETRIEVE;', 'UPDATE', 'VIEW', 'Verified'),
+    ('BASIC', 7, 'Delete', 'DELETE;', 'VIEW', 'VIEW', 'Verified'),
+    ('BASIC', 8, 'Save', 'SAVE;', 'VIEW', 'ADDNEW,UPDATE', ''),
+    ('BASIC', 9, 'Cancel', 'RETRIEVE;CANCEL', 'VIEW', 'ADDNEW,UPDATE', '');

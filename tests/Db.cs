@@ -21,7 +21,8 @@ namespace Ixlelin.Tests
             string dir = Path.Combine(Path.GetTempPath(), "uid02110a-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Exec(File.ReadAllText(Path.Combine(root, "db/schema.sql")) + File.ReadAllText(Path.Combine(root, "db/data.sql")) + sql);
+            Exec(File.ReadAllText(Path.Combine(root, "db/schema.sql")) + File.ReadAllText(Path.Combine(root, "db/data.sql"))
+                + File.ReadAllText(Path.Combine(root, "stubs/signin/liveblock.sql")) + sql);
         }
 
         public static object Exec(string sql)

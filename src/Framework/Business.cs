@@ -184,4 +184,25 @@ namespace Ixlelin.Framework.Business
             return StreamContext.Quote(mapping.TableName + "." + mapping.ColumnName);
         }
     }
+
+    /// <summary>The screens' captions (table ZZCAPTION), by screen and label.</summary>
+    public class ZZCaptions
+    {
+        private Dictionary<string, string> _Captions = new Dictionary<string, string>();
+
+        public string DbName { get; set; } = "";
+
+        public void LoadCaption()
+        {
+            foreach (VContexts row in VContexts.Load(new StreamContext(DbName), "SELECT UID_CODE, LABEL_ID, CAPTION FROM ZZCAPTION"))
+                _Captions[row["UID_CODE"] + "|" + row["LABEL_ID"]] = row["CAPTION"];
+        }
+
+        /// <summary>The stored caption, else the label itself.</summary>
+        public string Caption(string uid, string label)
+        {
+            string caption;
+            return _Captions.TryGetValue(uid + "|" + label, out caption) ? caption : label;
+        }
+    }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Web;
+using System.Web.UI;
 using Dot.StreamObject;
 using Ixlelin.Framework.Util;
 
@@ -24,5 +26,63 @@ namespace Ixlelin.Framework
         public string Events { get; set; } = "";
         public string STATUS_CODE { get; set; } = "";
         public string Sender { get; set; } = "";
+    }
+
+    /// <summary>
+    /// A page: OnInit reads the request, Process runs the event that ZZEventArgs ("EVENT;CODE")
+    /// names, Render writes the page.
+    /// </summary>
+    public abstract class BaseAction : IHttpHandler
+    {
+        public StreamContext Trans { get; set; }
+        public string DbName { get; set; } = "";
+        public string ZZEventArgs { get; set; } = "";
+        public string ZZVIEW_STATUS_CODE { get; set; } = "";
+
+        public bool IsReusable { get { return false; } }
+
+        public void ProcessRequest(HttpContext context)
+        {
+            OnInit(context);
+            Process();
+            Render(new HtmlTextWriter(context.Response.Output));
+        }
+
+        public abstract void OnInit(HttpContext objHttpContext);
+        public abstract void Render(HtmlTextWriter objTextWriter);
+        public abstract void OnRetrieve(string cDefined_Code);
+        public abstract void OnDefault();
+        public abstract void OnAddNew();
+        public abstract void OnUpdate();
+        public abstract void OnDelete();
+        public abstract void OnUserDef(string cAction_Code, string cDefined_Code);
+
+        public virtual void Process()
+        {
+            string[] args = (ZZEventArgs ?? "").Split(new[] { ';' }, 2);
+            string code = args.Length > 1 ? args[1] : "";
+            switch (args[0])
+            {
+                case "":
+                case "RETRIEVE":
+                    OnRetrieve(code);
+                    break;
+                case "DEFAULT":
+                    OnDefault();
+                    break;
+                case "SAVE":
+                    if (ZZVIEW_STATUS_CODE == "ADDNEW")
+                        OnAddNew();
+                    else if (ZZVIEW_STATUS_CODE == "UPDATE")
+                        OnUpdate();
+                    break;
+                case "DELETE":
+                    OnDelete();
+                    break;
+                default:
+                    OnUserDef(args[0], code);
+                    break;
+            }
+        }
     }
 }

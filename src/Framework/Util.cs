@@ -134,6 +134,15 @@ namespace Ixlelin.Framework.Util
         public char Separatorb { get; set; } = '=';
         public bool DecodeBase64 { get; set; }
 
+        /// <summary>The values of Base64 "name=value" tokens joined by '|', as VContexts writes them.</summary>
+        public static Spliter Decode(string text)
+        {
+            Spliter values = new Spliter(text);
+            values.DecodeBase64 = true;
+            values.Split();
+            return values;
+        }
+
         public void Split()
         {
             foreach (string token in _Text.Split(Separator).Where(t => t != ""))
