@@ -288,9 +288,12 @@ namespace Ixlelin.Framework.UI
 
         private int Page { get { return Math.Max(1, VIEW_STATUS.getInteger("PAGE")); } }
 
+        /// <summary>The request field that carries the list's page number.</summary>
+        internal string PageField { get { return Name + "_PAGE"; } }
+
         public void OnInit(HttpContext objHttpContext)
         {
-            VIEW_STATUS["PAGE"] = objHttpContext.Request[Name + "_PAGE"];
+            VIEW_STATUS["PAGE"] = objHttpContext.Request[PageField];
             _LOGON_ID = XLiveManagement.getInstance()[objHttpContext.Request["ZZLiveBlock"]].getValue("LOGON_ID");
         }
 
@@ -325,6 +328,11 @@ namespace Ixlelin.Framework.UI
             Wxf.XDeclareFinal();
             ZZCOLUMN column = new ZZCOLUMN();
             column.Trans = Trans;
+            List<bool> isKey = query.AttributeMappings.Select(m =>
+            {
+                column.getDefault(m.TableName, m.ColumnName);
+                return column.PK_COLUMN_BIT;
+            }).ToList();
             for (int n = 0; !rows.EOF; rows.MoveNext(), n++)
             {
                 _More = n >= Page * PageSize;
@@ -336,8 +344,7 @@ namespace Ixlelin.Framework.UI
                 {
                     AttributeMapping mapping = query.AttributeMappings[i];
                     Wxf[mapping.Name] = rows[i];
-                    column.getDefault(mapping.TableName, mapping.ColumnName);
-                    if (column.PK_COLUMN_BIT)
+                    if (isKey[i])
                         key.Add(ZZGeneral.Base64Encoder(mapping.ColumnName + "=" + rows[i]));
                 }
                 Wxf.PK_DATA = string.Join("|", key);
@@ -360,11 +367,11 @@ namespace Ixlelin.Framework.UI
                     + (WxfLook_Up ? "<td>" + Html.Button("Pick", "RETRIEVE;PICKUP", "VIEW", VIEW_STAGEU_CODE, "ZZEventOpts", key) + "</td>" : "")
                     + string.Concat(columns.Select(c => "<td>" + Html.E(row[c]) + "</td>")) + "</tr>");
             }
-            objTextWriter.Write("</table>" + Html.Input("hidden", Name + "_PAGE", Page.ToString()));
+            objTextWriter.Write("</table>" + Html.Input("hidden", PageField, Page.ToString()));
             if (Page > 1)
-                objTextWriter.Write(Html.Button("Previous page", "RETRIEVE;", "VIEW", VIEW_STAGEU_CODE, Name + "_PAGE", (Page - 1).ToString()));
+                objTextWriter.Write(Html.Button("Previous page", "RETRIEVE;", "VIEW", VIEW_STAGEU_CODE, PageField, (Page - 1).ToString()));
             if (_More)
-                objTextWriter.Write(Html.Button("Next page", "RETRIEVE;", "VIEW", VIEW_STAGEU_CODE, Name + "_PAGE", (Page + 1).ToString()));
+                objTextWriter.Write(Html.Button("Next page", "RETRIEVE;", "VIEW", VIEW_STAGEU_CODE, PageField, (Page + 1).ToString()));
         }
     }
 
@@ -419,7 +426,7 @@ namespace Ixlelin.Framework.UI
                 objTextWriter.Write(Html.Button(button["BTN_NAME"], button["EVENT_ARGS"], button["EVENT_STATUS"], VIEW_STAGEU_CODE));
             WebOption option = _Lookup.XWebOption;
             objTextWriter.Write("</nav><div class=\"lookup\">" + option.Render(option.Editable(status)) + _Lookup.Render(_Lookup.Editable(status))
-                + Html.Button("Find", "RETRIEVE;LOOKUP", "VIEW", VIEW_STAGEU_CODE, (_WxfPanel == null ? "" : _WxfPanel.Name) + "_PAGE", "1") + "</div>");
+                + Html.Button("Find", "RETRIEVE;LOOKUP", "VIEW", VIEW_STAGEU_CODE, _WxfPanel == null ? "" : _WxfPanel.PageField, "1") + "</div>");
             if (Exceptions.Count > 0)
                 objTextWriter.Write("<ul class=\"exceptions\">" + string.Concat(Exceptions.Select(x =>
                     "<li>" + Html.E(x.Name + ": " + x.Logistic + " " + x.Refx) + "</li>")) + "</ul>");
