@@ -89,7 +89,7 @@ namespace Ixlelin.Tests
             Assert.Equal("R01/" + Convert.ToBase64String(Encoding.UTF8.GetBytes("REGN_CODE=R01")), all[0]);
             Assert.Equal(3, search(2, new string[0]).Length);
             Assert.Equal(new[] { "R01", "R10", "R11", "R12" }, search(20,
-                new[] { "REGNCDM.REGN_CODE", "", "REGNCDM.REGN_NAME01", "Region 1", "", "x" }).Select(r => r.Split('/')[0]));
+                new[] { "REGNCDM.REGN_CODE", "", "REGNCDM.REGN_NAME01", "region 1", "", "x" }).Select(r => r.Split('/')[0]));
             Assert.Equal(new[] { "R12" }, search(20,
                 new[] { "REGN_CODE", "R1", "REGN_NAME01", "2" }).Select(r => r.Split('/')[0]));
         }
@@ -111,7 +111,7 @@ namespace Ixlelin.Tests
             Assert.Equal("REGN_CODE:DataBOF", Retrieve(logic, "PREV", "R01"));
             Assert.Equal("R04", Retrieve(logic, "LOOKUP", lookup: "Region 4", column: "REGNCDM.REGN_NAME01"));
             string any = ";REGNCDM.REGN_CODE;REGNCDM.REGN_NAME01";
-            Assert.Equal("R05", Retrieve(logic, "LOOKUP", lookup: "Capital", column: any));
+            Assert.Equal("R05", Retrieve(logic, "LOOKUP", lookup: "capital", column: any));
             Assert.Equal("R02", Retrieve(logic, "LOOKUP", lookup: "R02", column: any));
             Assert.Equal("R09", Retrieve(logic, "LOOKUP", "R09", lookup: "Nowhere", column: any));
         }

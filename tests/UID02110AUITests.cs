@@ -96,7 +96,7 @@ namespace Ixlelin.Tests
         {
             Browser page = Open("UPDATE REGNCDM SET REGN_NAME01 = 'Capital R04' WHERE REGN_CODE = 'R02';");
             Assert.Contains("name=\"Txt_Quick_Field\" value=\"ZZLOOKUP_ANY_COLUMN\"", page.Html);
-            page.Click("Find", "Txt_Quick_Lookup=R04");
+            page.Click("Find", "Txt_Quick_Lookup=r04");
             Assert.Equal("R02", page.Value("Txt_REGNCDM_REGN_CODE"));
             Assert.Equal("R02*,R04", page.List());
 
@@ -104,7 +104,7 @@ namespace Ixlelin.Tests
                 + "UPDATE REGNCDM SET REGN_NAME01 = 'Capital R04' WHERE REGN_CODE = 'R02';");
             page.Click("Find", "Txt_Quick_Field=REGNCDM.REGN_CODE", "Txt_Quick_Lookup=R04");
             Assert.Equal("R04*", page.List());
-            page.Click("Find", "Txt_Quick_Field=REGNCDM.REGN_NAME01", "Txt_Quick_Lookup=Capital");
+            page.Click("Find", "Txt_Quick_Field=REGNCDM.REGN_NAME01", "Txt_Quick_Lookup=capital");
             Assert.Equal("R02*", page.List());
             Assert.Contains("value=\"REGNCDM.REGN_NAME01\" selected", page.Html);
         }

@@ -150,7 +150,7 @@ namespace Ixlelin.Framework.Business
         public string SQLStatement { get; private set; } = "";
 
         /// <summary>
-        /// The column contains the value; with key ZZLOOKUP_ANY_COLUMN, column is a ';' list and
+        /// The column contains the value, whatever its letter case; with key ZZLOOKUP_ANY_COLUMN, column is a ';' list and
         /// any of them may contain it. An empty column or value adds nothing.
         /// </summary>
         public void AddXWhereClause(string key, string column, string value)
@@ -159,7 +159,7 @@ namespace Ixlelin.Framework.Business
                 return;
             string[] columns = key == "ZZLOOKUP_ANY_COLUMN" ? column.Split(';').Where(c => c != "").ToArray() : new[] { column };
             string name = Value(value);
-            _Where.Add("(" + string.Join(" OR ", columns.Select(c => "instr(" + StreamContext.Quote(c) + ", " + name + ") > 0")) + ")");
+            _Where.Add("(" + string.Join(" OR ", columns.Select(c => "instr(lower(" + StreamContext.Quote(c) + "), lower(" + name + ")) > 0")) + ")");
         }
 
         public void Make()

@@ -415,7 +415,7 @@ namespace Ixlelin.Framework.UI
         {
             string status = VIEW_STATUS_CODE;
             objTextWriter.Write("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + Html.E(UID_CODE)
-                + "</title></head><body><form method=\"post\">");
+                + "</title><style>tr.current { font-weight: bold; }</style></head><body><form method=\"post\">");
             foreach (string key in XStatus.LASTING)
                 objTextWriter.Write(Html.Input("hidden", key, key == "IsPostBack" ? "YES" : WindowsStatus[key]));
             objTextWriter.Write(Html.Input("hidden", WebPanels.FIELD, _Panels.ToString()) + "<nav class=\"tabs\">");

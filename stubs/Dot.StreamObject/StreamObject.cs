@@ -285,8 +285,8 @@ namespace Dot.StreamObject
         public void Equals(string column, object value) { Add("{0} = {1}", column, value); }
         public void GreaterThan(string column, object value) { Add("{0} > {1}", column, value); }
         public void LessThan(string column, object value) { Add("{0} < {1}", column, value); }
-        /// <summary>The column contains the value.</summary>
-        public void Expression(string column, object value) { Add("instr({0}, {1}) > 0", column, value); }
+        /// <summary>The column contains the value, whatever its letter case.</summary>
+        public void Expression(string column, object value) { Add("instr(lower({0}), lower({1})) > 0", column, value); }
 
         private void Add(string format, string column, object value)
         {
