@@ -153,9 +153,8 @@ namespace Ixlelin.UserPanel
             QueryRows                       obj = new QueryRows(Trans);
 
             obj.CommandText     = objZZQLite.SQLStatement;
-            // The reader has its own cap of 10 rows, set separately from Restrict above, so the
-            // grid never receives more than 10 rows even when Top + 1 is larger.
-            obj.Top             = 10;
+            // The reader keeps to the same Top + 1 rows as the statement.
+            obj.Top             = objEventArgs.Top + 1;
             obj.Open();
 
             Wxf                             _Wxf        = new Wxf();

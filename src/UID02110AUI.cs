@@ -68,7 +68,7 @@ namespace Ixlelin.UserPanel
                     _XEventArgs.Data["LOOKUP_DATA"] = _UID02110AV.ZZLookup;
                     _XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "REGN_CODE";
                     _UID02110AV.ZZPanels["UID02110A", "lookup"] = _UID02110AV.ZZLookup;
-                    _UID02110AV.ZZPanels["UID02110A", "column"] = _UID02110AV.ZZLookup;
+                    _UID02110AV.ZZPanels["UID02110A", "column"] = "REGN_CODE";
                 }
             }
 			else if (cDefined_Code == "PICKUP")

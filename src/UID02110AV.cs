@@ -192,7 +192,7 @@ namespace Ixlelin.UserPanel
             {
                 _WebOption.Add("ZZLOOKUP_ANY_COLUMN", _Captions.Caption(UID_CODE, "lbl_ZZLOOKUP_ANY_COLUMN"));
                 _WebOption.STATUS_CODE = "HIDDEN";
-                _WebOption.VIEW_STAGEU_CODE = "HIDDEN";
+                _WebOption.VIEW_STATUS_CODE = "HIDDEN";
             }
             // These column keys must stay in step with the any-column list built in Render.
             _WebOption.Add("REGNCDM.REGN_CODE", _Captions.Caption(UID_CODE, "lbl_REGN_CODE"));

@@ -85,7 +85,7 @@ namespace Ixlelin.Tests
                     .Select(r => r["REGN_CODE"] + "/" + r["PK_DATA"]).ToArray();
             };
             string[] all = search(20, new string[0]);
-            Assert.Equal(10, all.Length);
+            Assert.Equal(12, all.Length);
             Assert.Equal("R01/" + Convert.ToBase64String(Encoding.UTF8.GetBytes("REGN_CODE=R01")), all[0]);
             Assert.Equal(3, search(2, new string[0]).Length);
             Assert.Equal(new[] { "R01", "R10", "R11", "R12" }, search(20,

@@ -120,7 +120,6 @@ namespace Ixlelin.Framework.UI
         private List<KeyValuePair<string, string>> _Options = new List<KeyValuePair<string, string>>();
 
         public string VIEW_STATUS_CODE { get; set; } = "";
-        public string VIEW_STAGEU_CODE { get; set; } = "";
 
         public void Add(string key, string caption)
         {
