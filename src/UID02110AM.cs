@@ -150,67 +150,65 @@ namespace Ixlelin.UserPanel
 
             objZZQLite.Make();
 
-            QueryRows                       obj = new QueryRows(Trans);
+            QueryRows                       objQueryRows = new QueryRows(Trans);
 
-            obj.CommandText     = objZZQLite.SQLStatement;
+            objQueryRows.CommandText     = objZZQLite.SQLStatement;
             // The reader keeps to the same Top + 1 rows as the statement.
-            obj.Top             = objEventArgs.Top + 1;
-            obj.Open();
+            objQueryRows.Top             = objEventArgs.Top + 1;
+            objQueryRows.Open();
 
             Wxf                             _Wxf        = new Wxf();
 
             _Wxf.XDeclareStart();
             foreach (AttributeMapping _mapping in objZZQLite.AttributeMappings)
             {
-                AttributeMapping _emapping = (AttributeMapping)_mapping;
-                _Wxf.XDeclare(_emapping);
+                _Wxf.XDeclare(_mapping);
             }
             _Wxf.XDeclareFinal();
 
             ZZCOLUMN            objZZCOLUMN             = new ZZCOLUMN();
             objZZCOLUMN.Trans                           = this.Trans;
 
-            while (!obj.EOF)
+            while (!objQueryRows.EOF)
             {
                 // The key string is reset for every row so that keys from one row never carry into
                 // the next.
-                string      pksplitter                  = "";
+                string      pkData                      = "";
                 _Wxf.AddNew();
 
-                int         sb = 0;
+                int         columnIndex = 0;
 
                 foreach (AttributeMapping _mapping in objZZQLite.AttributeMappings)
                 {
-                    AttributeMapping                ecolumn = (AttributeMapping)_mapping;
                     // Values are read by position, so the order of AttributeMappings must match
                     // the column order of the generated SELECT; if the two drift apart, values
                     // land under the wrong names.
-                    object                          o       = obj[sb];
-                    _Wxf[ecolumn.Name]                      = o;
+                    object                          value   = objQueryRows[columnIndex];
+                    _Wxf[_mapping.Name]                     = value;
 
                     // Whether a column is part of the key is looked up per column and per row from
                     // the table and column names of the mapping.
-                    objZZCOLUMN.getDefault(ecolumn.TableName, ecolumn.ColumnName);
+                    objZZCOLUMN.getDefault(_mapping.TableName, _mapping.ColumnName);
                     if (objZZCOLUMN.PK_COLUMN_BIT)
                     {
-                        if (pksplitter != "")
-                            pksplitter += "|";
+                        if (pkData != "")
+                            pkData += "|";
 
                         // Each primary key column adds one Base64 token of "COLUMN=value", and
                         // tokens are joined with "|". A single key column gives one token with no
                         // separator, and a table with no key columns gives an empty PK_DATA.
-                        pksplitter += ZZGeneral.Base64Encoder(ecolumn.ColumnName + "=" + o);
+                        pkData += ZZGeneral.Base64Encoder(_mapping.ColumnName + "=" + value);
                     }
-                    sb++;
+                    columnIndex++;
                 }
 
-                _Wxf.PK_DATA       = pksplitter;
+                _Wxf.PK_DATA       = pkData;
 
                 _Wxf.Update();
-                obj.MoveNext();
+                objQueryRows.MoveNext();
             }
 
-            obj.Close();
+            objQueryRows.Close();
 
             _Entity.Wxf     = _Wxf;
 
