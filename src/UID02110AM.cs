@@ -16,7 +16,6 @@ namespace Ixlelin.UserPanel
         private const string IXLELIN_EDITION = "MIN";
 
         private CriteriaRetrieve                    objRetrieveEntity;
-        private List<EntityObject>                  objEntityContainer;
         private Condition objCondition;
 
         private ZZDefault objDefault = new ZZDefault();
@@ -228,7 +227,6 @@ namespace Ixlelin.UserPanel
                 return _Entity;
             }
 
-            List<UID02110AE> objEntityContainer     = new List<UID02110AE>();
             objRetrieveEntity                       = new CriteriaRetrieve(typeof(REGNCDMEntity));
             objRetrieveEntity.Top                   = objEventArgs.Top;
             objCondition                            = objRetrieveEntity.NewCondition();
@@ -285,30 +283,30 @@ namespace Ixlelin.UserPanel
                     ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_COLUMN_NAME...["+objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
                     ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_DATA...["+objEventArgs.Data["LOOKUP_DATA"]);
 
-                    string      v1          = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
-                    string      v2          = objEventArgs.Data["LOOKUP_DATA"];
+                    string      columnNames = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
+                    string      lookupData  = objEventArgs.Data["LOOKUP_DATA"];
 
                     // With a trailing ";" appended, Split always returns one more element than
                     // there are column names, and the last element is empty; "A;B" becomes "A",
                     // "B", "".
-                    v1                      = v1 + ";";
+                    columnNames             = columnNames + ";";
 
-                    String[]    astr        = v1.Split(';');
+                    String[]    columns     = columnNames.Split(';');
 
-                    for (int i = 0; i < astr.Length; i++)
+                    for (int i = 0; i < columns.Length; i++)
                     {
-                        string                  s1      = astr[i];
+                        string                  column  = columns[i];
                         // When the event carries more than one data item, each lookup column gets
                         // its own child condition; otherwise the expression goes straight onto the
                         // root condition.
                         if (objEventArgs.Data.Count > 1)
                         {
                             Condition           xobjCondition     = objCondition.NewCondition();
-                            xobjCondition.Expression(s1,v2);
+                            xobjCondition.Expression(column,lookupData);
                         }
                         else
                         {
-                            objCondition.Expression(s1, v2);
+                            objCondition.Expression(column, lookupData);
                         }
                     }
                     objRetrieveEntity.OrderBy("REGN_CODE", ZZOrderByAsc);
