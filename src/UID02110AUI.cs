@@ -75,12 +75,12 @@ namespace Ixlelin.UserPanel
             {
                 // PICKUP options arrive as Base64-encoded "NAME=value" pairs separated by '|';
                 // only REGN_CODE is taken, so any other picked field is ignored here.
-                Spliter rr = new Spliter(_UID02110AV.ZZEventOpts);
-                rr.Separator = '|';
-                rr.Separatorb = '=';
-                rr.DecodeBase64 = true;
-                rr.Split();
-                _Entity.REGN_CODE = rr["REGN_CODE"];
+                Spliter objSpliter = new Spliter(_UID02110AV.ZZEventOpts);
+                objSpliter.Separator = '|';
+                objSpliter.Separatorb = '=';
+                objSpliter.DecodeBase64 = true;
+                objSpliter.Split();
+                _Entity.REGN_CODE = objSpliter["REGN_CODE"];
             }
 			else if (cDefined_Code == "ACTIVETAB")
             {                           // ในสถานการณ์ที่เปิด Mutiple Task จะทำให้ค่าซ้อม ถ้าไม่ ACTIVETAB
@@ -101,9 +101,9 @@ namespace Ixlelin.UserPanel
             // change what goes into the arguments and entity first.
             _Retrieved = _UID02110AM.Retrieves(_XEventArgs, _Entity);
             ZZTrace.Debug(ZFILE_NAME, "...123456...DATA_STATUS_CODE2 " + _Retrieved.DATA_STATUS_CODE);
-            foreach (LogisticException xx in _Retrieved.Exceptions)
+            foreach (LogisticException ex in _Retrieved.Exceptions)
             {
-                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + xx.Name + " - " + xx.Logistic + " - " + xx.Refx);
+                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + ex.Name + " - " + ex.Logistic + " - " + ex.Refx);
             }
             ZZTrace.Debug(ZFILE_NAME, "...123456...Count " + _Retrieved.Exceptions.Count);
             ZZTrace.Debug(ZFILE_NAME, _Retrieved.REGN_CODE);
@@ -151,9 +151,9 @@ namespace Ixlelin.UserPanel
         {
             UID02110AE _Retrieved = _UID02110AM.Update(_UID02110AV.Entity);
             ZZTrace.Debug(ZFILE_NAME, "...123456...DATA_STATUS_CODE2 " + _Retrieved.DATA_STATUS_CODE);
-            foreach (LogisticException xx in _Retrieved.Exceptions)
+            foreach (LogisticException ex in _Retrieved.Exceptions)
             {
-                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + xx.Name + " - " + xx.Logistic + " - " + xx.Refx);
+                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + ex.Name + " - " + ex.Logistic + " - " + ex.Refx);
             }
             ZZTrace.Debug(ZFILE_NAME, "...123456...Count " + _Retrieved.Exceptions.Count);
 			if (_Retrieved.Exceptions.Count == 0)
@@ -171,9 +171,9 @@ namespace Ixlelin.UserPanel
         {
             UID02110AE _Retrieved = _UID02110AM.AddNew(_UID02110AV.Entity);
             ZZTrace.Debug(ZFILE_NAME, "...123456...DATA_STATUS_CODE2 " + _Retrieved.DATA_STATUS_CODE);
-            foreach (LogisticException xx in _Retrieved.Exceptions)
+            foreach (LogisticException ex in _Retrieved.Exceptions)
             {
-                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + xx.Name + " - " + xx.Logistic + " - " + xx.Refx);
+                ZZTrace.Debug(ZFILE_NAME, "...123456...Exceptions " + ex.Name + " - " + ex.Logistic + " - " + ex.Refx);
             }
             ZZTrace.Debug(ZFILE_NAME, "...123456...Count " + _Retrieved.Exceptions.Count);
 			if (_Retrieved.Exceptions.Count == 0)
@@ -279,7 +279,6 @@ namespace Ixlelin.UserPanel
             // The view must initialise from the HTTP context first, because the database name,
             // event arguments, status and logon id are all read from it.
             _UID02110AV.OnInit(objHttpContext);
-            this.DbName = _UID02110AV.DbName;
             this.DbName = _UID02110AV.DbName;
             this.ZZEventArgs = _UID02110AV.ZZEventArgs;
             this.ZZVIEW_STATUS_CODE = _UID02110AV.ZZVIEW_STATUS_CODE;

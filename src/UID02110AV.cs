@@ -386,7 +386,6 @@ namespace Ixlelin.UserPanel
             objREGNCDM_XUID_CODE.Caption = _Captions.Caption(UID_CODE, "lbl_XUID_CODE");
             objREGNCDM_XUID_CODE.Text = "UID02110A";
             oXForm.AuthObject(objREGNCDM_XUID_CODE);
-            string ZZXUID_CODE_CAPTION = _Captions.Caption(UID_CODE, "lbl_XUID_CODE");
             // Dependencies are processed only after every field, user-defined ones included, has
             // been added, so that they can refer to any of them.
             objXDepend.Process();
