@@ -428,7 +428,7 @@ namespace Ixlelin.Framework.UI
                 + Html.Button("Find", "RETRIEVE;LOOKUP", "VIEW", VIEW_STAGEU_CODE, _WxfPanel == null ? "" : _WxfPanel.PageField, "1") + "</div>");
             if (Exceptions.Count > 0)
                 objTextWriter.Write("<ul class=\"exceptions\">" + string.Concat(Exceptions.Select(x =>
-                    "<li>" + Html.E(x.Name + ": " + x.Logistic + " " + x.Refx) + "</li>")) + "</ul>");
+                    "<li>" + Html.E(x.Message) + "</li>")) + "</ul>");
             _Form.Render(objTextWriter, status);
             if (_WxfPanel != null)
                 _WxfPanel.Render(objTextWriter);
